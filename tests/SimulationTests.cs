@@ -77,4 +77,55 @@ public class SimulationTests
 
         Assert.Equal(new[] { "Elevator 1 ", "Elevator 2 4 ", "Elevator 3 ", "" }, lines());
     }
+
+    [Fact]
+    public void eachSpawnBringsTheSameUserToBothBuildings()
+    {
+        Assert.True(runUntil(() => Object.FindObjectOfType<User>() != null));
+        User user = Object.FindObjectOfType<User>();
+        OurUser ourUser = Object.FindObjectOfType<OurUser>();
+        Assert.Equal(user.dest, ourUser.dest);
+        Assert.Equal(user.transform.position.y, ourUser.transform.position.y);
+
+        for (int i = 0; i < 6.5f * 60; i++)
+            Engine.RunFrame();
+        Assert.Equal(3, lines().Count(l => l.StartsWith("New user")));
+    }
+
+    [Fact]
+    public void rightElevatorPicksUpAndDeliversAUser()
+    {
+        withoutSpawning();
+        spawner.ourFloors[3].createUser(7);
+
+        Assert.Contains("Allocate user 3 -> 7 to 1", lines());
+        OurElevator chosen = Object.FindObjectOfType<OurElevatorManager>().elevators[0];
+        Assert.Equal(7 - 5.66f, ride(Object.FindObjectOfType<OurUser>(), chosen), 0.02f);
+    }
+
+    [Fact]
+    public void callGoesToTheElevatorWithTheLeastEstimatedTime()
+    {
+        withoutSpawning();
+        OurElevator[] elevators = Object.FindObjectOfType<OurElevatorManager>().elevators;
+        elevators[1].transform.position = new Vector3(elevators[1].transform.position.x, -0.5f, 0);
+        elevators[1].currentFloor = 5;
+        spawner.ourFloors[6].createUser(2);
+
+        Assert.Contains("Allocate user 6 -> 2 to 2", lines());
+        Assert.Equal(new[] { -1, 6, -1 }, elevators.Select(e => e.pickUpDst));
+    }
+
+    [Fact]
+    public void callNoElevatorCanTakeWaitsForTheNextIdleOne()
+    {
+        withoutSpawning();
+        spawner.ourFloors[2].createUser(5);
+        spawner.ourFloors[4].createUser(6);
+        spawner.ourFloors[6].createUser(8);
+        spawner.ourFloors[9].createUser(3);
+
+        Assert.DoesNotContain(lines(), l => l.StartsWith("Allocate user 9"));
+        Assert.True(runUntil(() => Object.FindObjectOfType<OurUser>() == null));
+    }
 }

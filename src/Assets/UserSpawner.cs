@@ -22,7 +22,15 @@ public class UserSpawner : MonoBehaviour
 
         while(true)
         {
-            floors[Random.Range(1, 10)].createUser();
+            int floor = Random.Range(1, 10);
+            int dest;
+            do
+            {
+                dest = Random.Range(1, 10);
+            } while (dest == floor);
+
+            floors[floor].createUser(dest);
+            ourFloors[floor].createUser(dest);
             yield return new WaitForSeconds(3f);
         }
     }
