@@ -128,4 +128,14 @@ public class SimulationTests
         Assert.DoesNotContain(lines(), l => l.StartsWith("Allocate user 9"));
         Assert.True(runUntil(() => Object.FindObjectOfType<OurUser>() == null));
     }
+
+    [Fact]
+    public void idleElevatorTakesAUserOnItsOwnFloor()
+    {
+        withoutSpawning();
+        spawner.ourFloors[1].createUser(4);
+
+        OurElevator standing = Object.FindObjectOfType<OurElevatorManager>().elevators[0];
+        Assert.Equal(4 - 5.66f, ride(Object.FindObjectOfType<OurUser>(), standing), 0.02f);
+    }
 }

@@ -157,6 +157,8 @@ public class OurElevator : MonoBehaviour
             }
             else
             {
+                prevState = STATE_PICKING;
+                direction = pickUpDir;
                 state = STATE_STOP;
                 StartCoroutine(alertCo());
             }
