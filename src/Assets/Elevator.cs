@@ -35,10 +35,10 @@ public class Elevator : MonoBehaviour
 
     void Update()
     {
-        if (state == -1)
+        if (state == STATE_STOP)
             return;
 
-        if (state == 0)
+        if (state == STATE_IDLE)
         {
             for (int i = 0; i < 5; i++)
             {
