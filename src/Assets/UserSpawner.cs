@@ -13,10 +13,10 @@ public class UserSpawner : MonoBehaviour
 
     void Start()
     {
-        StartCoroutine(Boo());
+        StartCoroutine(spawnCo());
     }
 
-    IEnumerator Boo()
+    IEnumerator spawnCo()
     {
         yield return new WaitForSeconds(0.1f);
 
