@@ -31,7 +31,7 @@ public class OurElevatorManager : MonoBehaviour
     public void newUser(int floor, int userDest)
     {
         int chosen = -1;
-        float last = 999f;
+        float leastEstimated = 999f;
 
         for (int i = 0; i < elevators.Length; i++)
         {
@@ -55,9 +55,9 @@ public class OurElevatorManager : MonoBehaviour
 
             Debug.Log("Elevator " + (i + 1) + " estimated time : " + estimated);
 
-            if (estimated < last)
+            if (estimated < leastEstimated)
             {
-                last = estimated;
+                leastEstimated = estimated;
                 chosen = i;
             }
         }
