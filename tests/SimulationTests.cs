@@ -1,4 +1,4 @@
-// The jobs, run through the scene that the start program builds and the stand-in's frame loop, frame by frame.
+// What the simulation does, run through the scene that the start program builds and the stand-in's frame loop, frame by frame.
 using System.IO;
 using System.Linq;
 
