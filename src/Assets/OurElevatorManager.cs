@@ -14,7 +14,7 @@ public class OurElevatorManager : MonoBehaviour
     {
         if (Input.GetKeyDown(KeyCode.Space))
         {
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < elevators.Length; i++)
             {
                 string str = string.Empty;
 
